@@ -24,20 +24,6 @@ public class EnemyTests
         go.AddComponent<BoxCollider2D>().isTrigger = true;
     }
 
-    static EnemyBossHealth Boss(float x)
-    {
-        var go = new GameObject("Boss") { tag = "Boss" };
-        go.transform.position = new Vector3(x, 0.5f);
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<Animator>();
-        var b = go.AddComponent<EnemyBossHealth>();
-        go.AddComponent<EnemyAIMeleeBoss>();
-        b.enemyData = World.Data();
-        b.HealthBar = World.Child("Bar", go.transform).AddComponent<EnemyHealthBar>();
-        b.HealthBar.Slider = World.Child("Slider", b.HealthBar.transform).AddComponent<UnityEngine.UI.Slider>();
-        return b;
-    }
 
     [Fact]
     public void J07_EnemyHealth_DiesDropsCoinAndIsDestroyed()
@@ -137,7 +123,7 @@ public class EnemyTests
     {
         World.Audio();
         GameObject p = Player();
-        EnemyBossHealth b = Boss(4);
+        EnemyBossHealth b = World.Boss(4);
         Host.Run(1.4f);
         Assert.True(b.animator.GetBool("Attack"));
         Hitter<EnemyBossMeleeWeapon>();
@@ -203,7 +189,7 @@ public class EnemyTests
     public void Boss_EnragesAtHalfHealth_AndChasesAtRunSpeed()
     {
         Player();
-        EnemyBossHealth b = Boss(5);
+        EnemyBossHealth b = World.Boss(5);
         Step();
         b.TakeDamage(14);
         Step();

@@ -28,23 +28,6 @@ public class PlayerJobsTests
     static void Fire(string b) { Host.PressButton(b); Step(); }
     static void Key(KeyCode k) { Host.Press(k); Step(); }
 
-    static EnemyBossHealth Boss(float x)
-    {
-        var go = new GameObject("Boss") { tag = "Boss" };
-        go.SetActive(false);
-        go.transform.position = new Vector3(x, 0.5f);
-        go.AddComponent<Rigidbody2D>();
-        go.AddComponent<BoxCollider2D>();
-        go.AddComponent<Animator>();
-        go.AddComponent<AudioSource>();
-        var b = go.AddComponent<EnemyBossHealth>();
-        go.AddComponent<EnemyAIMeleeBoss>();
-        b.enemyData = World.Data();
-        b.HealthBar = World.Child("Bar", go.transform).AddComponent<EnemyHealthBar>();
-        b.HealthBar.Slider = World.Child("S", go.transform).AddComponent<Slider>();
-        go.SetActive(true);
-        return b;
-    }
 
     [Fact]
     public void J02_PlayerController_RollIsInvincibleThenCoolsDown()
@@ -109,7 +92,7 @@ public class PlayerJobsTests
     {
         World.backpack.weapons.Add(World.Weapon(10));
         var e = World.Enemy<EnemyAIMelee>(1.2f);
-        var b = Boss(1.2f);
+        var b = World.Boss(1.2f);
         var d = new GameObject("Vase") { tag = "Destructibles" };
         d.transform.position = new Vector3(1.2f, 0.5f);
         d.AddComponent<BoxCollider2D>().isTrigger = true;

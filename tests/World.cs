@@ -203,4 +203,22 @@ static class World
         go.SetActive(true);
         return enemy;
     }
+
+    public static EnemyBossHealth Boss(float x)
+    {
+        var go = new GameObject("Boss") { tag = "Boss" };
+        go.SetActive(false);
+        go.transform.position = new Vector3(x, 0.5f);
+        go.AddComponent<Rigidbody2D>();
+        go.AddComponent<BoxCollider2D>();
+        go.AddComponent<Animator>();
+        go.AddComponent<AudioSource>();
+        var boss = go.AddComponent<EnemyBossHealth>();
+        go.AddComponent<EnemyAIMeleeBoss>();
+        boss.enemyData = Data();
+        boss.HealthBar = Child("HealthBar", go.transform).AddComponent<EnemyHealthBar>();
+        boss.HealthBar.Slider = Child("Slider", boss.HealthBar.transform).AddComponent<Slider>();
+        go.SetActive(true);
+        return boss;
+    }
 }
