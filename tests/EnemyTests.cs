@@ -24,7 +24,6 @@ public class EnemyTests
         go.AddComponent<BoxCollider2D>().isTrigger = true;
     }
 
-
     [Fact]
     public void J07_EnemyHealth_DiesDropsCoinAndIsDestroyed()
     {

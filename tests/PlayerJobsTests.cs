@@ -28,7 +28,6 @@ public class PlayerJobsTests
     static void Fire(string b) { Host.PressButton(b); Step(); }
     static void Key(KeyCode k) { Host.Press(k); Step(); }
 
-
     [Fact]
     public void J02_PlayerController_RollIsInvincibleThenCoolsDown()
     {
