@@ -69,7 +69,7 @@ namespace UnityEngine
             foreach (Component c in original.components)
             {
                 if (c is Transform) continue;
-                var clone = (Component)c.MemberwiseCloneComponent();
+                var clone = (Component)c.MemberwiseClone();
                 clone.awoken = clone.started = false;
                 copy.Attach(clone);
                 map[c] = clone;
@@ -83,7 +83,6 @@ namespace UnityEngine
             return copy;
         }
 
-        internal object MemberwiseCloneComponent() => MemberwiseClone();
     }
 
     public sealed class GameObject : Object
@@ -157,7 +156,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public bool CompareTag(string t) => gameObject.CompareTag(t);
@@ -202,7 +200,7 @@ namespace UnityEngine
         public Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
-        public Transform parent { get => parentTransform; set => SetParent(value); }
+        public Transform parent => parentTransform;
         public Transform root => parentTransform == null ? this : parentTransform.root;
 
         public void SetParent(Transform p) => SetParent(p, true);

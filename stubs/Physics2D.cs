@@ -44,10 +44,10 @@ namespace UnityEngine
     {
         public Vector2 linearVelocity;
         public float gravityScale = 1f;
-        public float mass = 1f;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
-            linearVelocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
+        // Mass is 1: an impulse adds the force to the velocity.
+        public void AddForce(Vector2 force, ForceMode2D mode) =>
+            linearVelocity += force * (mode == ForceMode2D.Impulse ? 1f : Time.deltaTime);
     }
 
     public class Collision2D
