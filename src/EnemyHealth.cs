@@ -25,8 +25,11 @@ public class EnemyHealth : MonoBehaviour
 
     public virtual void TakeDamage(int dmg)
     {
-        // There is no isDead guard here, so hits after death can call Die again and drop another
-        // coin.
+        if (isDead)
+        {
+            return;
+        }
+        
         currentHealth -= dmg;
         HealthBar.SetHealth(currentHealth, enemyData.maxHealth);
         GetComponent<FlashEffect>()?.Flash();

@@ -34,6 +34,7 @@ public class EnemyTests
         Assert.True(e.GetComponent<SpriteRenderer>().material.GetFloat("_FlashAmount") > 0.9f);
         e.TakeDamage(20);
         Assert.True(e.isDead && e.animator.GetBool("Die") && !e.enabled && e.gameObject.layer == 9);
+        e.TakeDamage(20);
         Assert.InRange(Rb(Assert.Single(Host.Scene, g => g.name == "Coin(Clone)").transform).linearVelocity.y, 1f, 2f);
         Host.Run(2.9f);
         Assert.True(e);
