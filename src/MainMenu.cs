@@ -224,7 +224,10 @@ public class MainMenu : MonoBehaviour
         }
 
         // Subscribed before loading so the handler runs once the scene has finished loading.
-        SceneManager.sceneLoaded += PlayerInterface.Instance.OnSceneReloaded;
+        if (PlayerInterface.Instance != null)
+        {
+            SceneManager.sceneLoaded += PlayerInterface.Instance.OnSceneReloaded;
+        }
         SceneManager.LoadScene(SceneTransitionManager.Instance.lastScene);
     }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves the layer by a fraction of the camera's travel from where the layer started.
+/// Moves the layer by a fraction of the camera's travel from where the camera started.
 /// </summary>
 public class ParallaxLayer : MonoBehaviour
 {
@@ -10,12 +10,15 @@ public class ParallaxLayer : MonoBehaviour
 
     private Camera _camera;
     private Vector3 _startPosition;
+    private Vector2 _cameraStartPosition;
     private Vector2 _travel;
 
     void Start()
     {
         _camera = Camera.main;
         _startPosition = transform.position;
+        if (_camera != null)
+            _cameraStartPosition = _camera.transform.position;
 
         if (_player == null)
         {
@@ -39,11 +42,12 @@ public class ParallaxLayer : MonoBehaviour
             _camera = Camera.main;
             if (_camera == null)
                 return;
+            _cameraStartPosition = _camera.transform.position;
         }
 
-        _travel = (Vector2)_camera.transform.position - (Vector2)_startPosition;
+        _travel = (Vector2)_camera.transform.position - _cameraStartPosition;
 
-        // With multiplier 0.5, a camera 10 units right of the start moves the layer 5 units. A
+        // With multiplier 0.5, a camera 10 units right of its start moves the layer 5 units. A
         // multiplier of 1 locks it to the camera, and 0 leaves it fixed.
         Vector2 novaPosicaoXY = (Vector2)_startPosition + _travel * parallaxMultiplier;
 

@@ -116,7 +116,8 @@ public class LevelTests
     {
         var chain = Obj("C").AddComponent<Chain>();
         chain.swingFrequency = 10;
-        Obj("MainCamera", 10, 4).AddComponent<Camera>();
+        var cam = Obj("MainCamera", 10, 4);
+        cam.AddComponent<Camera>();
         var layer = Obj("L", 0, 2);
         Host.Set(layer.AddComponent<ParallaxLayer>(), "parallaxMultiplier", 0.5f);
         var cm = Obj("CM").AddComponent<CinemachineCamera>();
@@ -124,6 +125,9 @@ public class LevelTests
         var p = Obj("Player");
         var max = Enumerable.Range(0, 72).Max(_ => { Host.Step(F); return Mathf.Abs(chain.transform.right.y); });
         Assert.InRange(max, 0.08f, 0.0872f);
+        Assert.Equal(new Vector3(0, 2), layer.transform.position);
+        cam.transform.position = new Vector3(20, 6);
+        Host.Step(F);
         Assert.Equal(new Vector3(5, 3), layer.transform.position);
         Assert.Same(p.transform, cm.Follow);
         GameObject.Destroy(p);

@@ -68,6 +68,9 @@ public class MenuTests
         stm.SaveCoins(7); stm.SaveKeys(2); stm.SaveWeapons(new() { w });
         stm.lastScene = "Level2";
         hud.UpdateWeaponIcons();
+        PlayerInterface.Instance = null;
+        m.LastLevel();
+        PlayerInterface.Instance = hud;
         m.LastLevel();
         var b = World.backpack;
         Assert.Equal((false, 7, 2, w), (Music, b.coins, b.keys, b.weapons[0]));
