@@ -48,8 +48,16 @@ public class EnemyAIMelee : EnemyHealth
             return;
         }
 
+        // The player's death stops the AI and its footsteps.
+        if (PlayerController.isDead)
+        {
+            StopChasingPlayer();
+            StopFootsteps();
+            return;
+        }
+
         // Attack and knockback freeze the AI, leaving velocity as set.
-        if (PlayerController.isDead || isAttacking || isKnockedBack)
+        if (isAttacking || isKnockedBack)
             return;
 
         // Only horizontal velocity drives the Speed parameter.
@@ -138,8 +146,8 @@ public class EnemyAIMelee : EnemyHealth
     {
         Vector2 directionToStart = (startingPoint - (Vector2)transform.position).normalized;
 
-        // Within 0.1 units of home it stops and silences footsteps.
-        if (Vector2.Distance(transform.position, startingPoint) < 0.1f)
+        // Within 0.1 units of home on x it stops and silences footsteps; only x is driven.
+        if (Mathf.Abs(transform.position.x - startingPoint.x) < 0.1f)
         {
             StopChasingPlayer();
             StopFootsteps();

@@ -31,8 +31,15 @@ public class EnemyAIMeleeBoss : MonoBehaviour
             return;
         }
 
+        // The player's death stops the AI.
+        if (PlayerController.isDead)
+        {
+            StopMoving();
+            return;
+        }
+
         // The attack freezes the AI, leaving velocity as set.
-        if (PlayerController.isDead || isAttacking)
+        if (isAttacking)
             return;
 
         EnemyData enemyData = bossHealth.enemyData;

@@ -49,9 +49,16 @@ public class EnemyAIRanged : EnemyHealth
             return;
         }
         
+        // The player's death stops the AI and its running sound.
+        if (PlayerController.isDead)
+        {
+            StopMovement();
+            return;
+        }
+
         // While an attack or a knockback is in progress, Update leaves the velocity alone so the
         // impulse and the attack pose are not overwritten.
-        if (PlayerController.isDead || isAttacking || isKnockedBack)
+        if (isAttacking || isKnockedBack)
         {
             return;
         }
@@ -82,9 +89,9 @@ public class EnemyAIRanged : EnemyHealth
         }
 
         // Tempo de ataque
+        StopFlee();
         if (distanceToPlayer <= enemyData.agroRange && !isCooldown)
         {
-            StopFlee();
             StartCoroutine(AttackRoutine());
         }
     }
