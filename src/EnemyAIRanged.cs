@@ -173,12 +173,12 @@ public class EnemyAIRanged : EnemyHealth
         {
             // The fire point is turned 180° only long enough to spawn the projectile facing left,
             // then turned back. This keeps its rotation from building up over repeated shots.
-            firePoint.transform.Rotate(0, 180, 0);
+            firePoint.Rotate(0, 180, 0);
         }
         Instantiate(enemyData.projectilePrefab, firePoint.position, firePoint.rotation);
         if (directionToPlayer < 0)
         {
-            firePoint.transform.Rotate(0, -180, 0);
+            firePoint.Rotate(0, -180, 0);
         }
     }
 

@@ -156,10 +156,8 @@ public class PlayerController : MonoBehaviour
             return;
         }
 
-        float xVelocity = _rb.linearVelocity.x;
+        float xVelocity = _xInput * moveSpeed;
         float yVelocity = _rb.linearVelocity.y;
-
-        xVelocity = _xInput * moveSpeed;
 
         // Jump needs the full axis value 1 and ground contact.
         if (_jumpInput.Equals(1) && _grounded)
@@ -247,7 +245,7 @@ public class PlayerController : MonoBehaviour
     public void Arrow()
     {
         // Spawns the arrow at firePoint with its rotation, which follows Flip.
-        GameObject arrow = Instantiate(arrowPrefab, firePoint.position, firePoint.rotation);
+        Instantiate(arrowPrefab, firePoint.position, firePoint.rotation);
     }
 
     IEnumerator ResetAttack()
