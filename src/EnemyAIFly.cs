@@ -25,7 +25,7 @@ public class EnemyAIFly : EnemyHealth
         player = GameObject.FindGameObjectWithTag("Player")?.transform;
         if (player == null)
         {
-            Debug.LogWarning("Player n�o encontrado!");
+            Debug.LogWarning("Player não encontrado!");
         }
 
         _audio = GetComponent<AudioSource>();

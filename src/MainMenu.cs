@@ -76,7 +76,6 @@ public class MainMenu : MonoBehaviour
         SetQuality(3); //Qualidade de Atualizações type Alta
     }
 
-    // ✅ Nova função para aplicar resolução com atraso
     public void SetResolution(int resolutionIndex)
     {
         StartCoroutine(ApplyResolution(resolutionIndex));
