@@ -77,8 +77,8 @@ public class Door : MonoBehaviour
         PlayerController.inputEnabled = false;
         PlayerInterface.Instance.FadeOut();
 
-        // The move happens 0.8 s into the fade-out.
-        yield return new WaitForSeconds(.8f);
+        // The move happens when the screen is fully faded out.
+        yield return new WaitForSeconds(PlayerInterface.FadeDuration);
 
         if (objectToDisable != null)
         {

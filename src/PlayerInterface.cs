@@ -39,7 +39,7 @@ public class PlayerInterface : MonoBehaviour
 
     [Header("Fade")]
     public Image fadeImage;
-    private const float FadeDuration = 0.8f;
+    public const float FadeDuration = 0.8f;
 
     void Awake()
     {

@@ -77,8 +77,8 @@ public class SceneTransitionManager : MonoBehaviour
 
     IEnumerator LoadSceneAfterFade(string sceneName)
     {
-        // Matches the 0.8 s HUD fade, so the load happens behind a covered screen.
-        yield return new WaitForSeconds(0.8f);
+        // Matches the HUD fade, so the load happens behind a covered screen.
+        yield return new WaitForSeconds(PlayerInterface.FadeDuration);
         SceneManager.LoadScene(sceneName);
     }
 }
